@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Lorlatra.Windows.Forms
+{
+    /// <summary>
+    /// A BindingList that reports filtering support; sorting members throw.
+    /// </summary>
+    public class FilteredCollectionView<T> : BindingList<T>, IBindingListView
+    {
+        public FilteredCollectionView(List<T> list)
+            : base(list)
+        { }
+
+        #region IBindingListView Members
+
+        public void ApplySort(ListSortDescriptionCollection sorts)
+        {
+            throw new Exception("The method or operation is not implemented.");
+        }
+
+        public ListSortDescriptionCollection SortDescriptions
+        {
+            get { throw new Exception("The method or operation is not implemented."); }
+        }
+
+        bool _isFiltered;
+        string _filterString;
+
+        public string Filter
+        {
+            get { return _filterString; }
+            set
+            {
+                _filterString = value;
+
+                // A null, empty or whitespace-only filter clears filtering instead of applying it.
+                if (_filterString != null && _filterString.Trim().Length > 0)
+                {
+                    _isFiltered = true;
+                    UpdateFilter();
+                }
+                else
+                    RemoveFilter();
+            }
+        }
+
+        List<T> _originalCollection = new List<T>();
+
+        /// <summary>
+        /// Restores the items held in _originalCollection and then empties it; does nothing when no
+        /// filter is active.
+        /// </summary>
+        public void RemoveFilter()
+        {
+            if (!_isFiltered)
+                return;
+            _filterString = null;
+            _isFiltered = false;
+
+            // Clear then re-Add raises list-changed events for every restored item.
+            this.Clear();
+            foreach (var item in _originalCollection)
+                this.Add(item);
+
+            _originalCollection.Clear();
+        }
+
+        public bool SupportsAdvancedSorting
+        {
+            get { return false; }
+        }
+
+        public bool SupportsFiltering
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Overridable hook run whenever a non-blank filter is set.
+        /// </summary>
+        protected virtual void UpdateFilter()
+        {
+        }
+
+        #endregion
+        private class FilterCriteria
+        {
+            PropertyDescriptor _propertyDescriptor;
+            public PropertyDescriptor PropertyDescriptor
+            {
+                get { return _propertyDescriptor; }
+            }
+
+            string _criteria;
+            public string Criteria
+            {
+                get { return _criteria; }
+            }
+
+            /// <summary>
+            /// Parses "Property = 'value'"; with anything other than exactly one '=' both
+            /// properties stay null. Example: "Name = 'Bob'" gives property Name and criteria Bob.
+            /// </summary>
+            public FilterCriteria(string filterStatement)
+            {
+                var arr = filterStatement.Split('=');
+                if (arr.Length == 2)
+                {
+                    this._criteria = arr[1].Trim(' ', '\'');
+                    this._propertyDescriptor =
+                        TypeDescriptor.GetProperties(typeof(T))[arr[0].Trim()];
+                }
+            }
+        }
+
+    }
+}
