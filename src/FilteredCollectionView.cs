@@ -78,10 +78,23 @@ namespace Lorlatra.Windows.Forms
         }
 
         /// <summary>
-        /// Overridable hook run whenever a non-blank filter is set.
+        /// Run whenever a non-blank filter is set: keeps the full set in _originalCollection on the
+        /// first filter, then shows, in their original order, only the items of that full set whose
+        /// property value as text equals the criteria; an unreadable filter shows none.
         /// </summary>
         protected virtual void UpdateFilter()
         {
+            if (_originalCollection.Count == 0)
+                _originalCollection.AddRange(this);
+            var criteria = new FilterCriteria(_filterString);
+
+            this.Clear();
+            foreach (var item in _originalCollection)
+            {
+                if (criteria.PropertyDescriptor != null
+                    && Convert.ToString(criteria.PropertyDescriptor.GetValue(item)) == criteria.Criteria)
+                    this.Add(item);
+            }
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -20,6 +21,7 @@ namespace Lorlatra.Windows.Forms
         Form _formToManage;
         bool _limitToWindowWorkingArea;
         bool _snapToWindowWorkingArea;
+        Dictionary<Control, bool> _snapToBounds = new Dictionary<Control, bool>();
 
         #endregion
 
@@ -47,8 +49,8 @@ namespace Lorlatra.Windows.Forms
         public SnapToBoundsExtender(Form formToManage)
         {
             _formToManage = formToManage;
-            // Only this constructor wires mouse events; the parameterless one leaves the extender
-            // inert and _formToManage null.
+            // This constructor wires the form's mouse events; with the parameterless one,
+            // SetSnapToBounds wires each control and a Form so set becomes _formToManage.
             _formToManage.MouseDown += MaouseDownHandler;
             _formToManage.MouseMove += MouseMoveHandler;
             _formToManage.MouseUp += MouseUpHndler;
@@ -208,6 +210,33 @@ namespace Lorlatra.Windows.Forms
         {
             // Any control can be extended.
             return extendee is Control;
+        }
+
+        public bool GetSnapToBounds(Control control)
+        {
+            bool snapToBounds;
+            return _snapToBounds.TryGetValue(control, out snapToBounds) && snapToBounds;
+        }
+
+        public void SetSnapToBounds(Control control, bool snapToBounds)
+        {
+            if (GetSnapToBounds(control) == snapToBounds)
+                return;
+            _snapToBounds[control] = snapToBounds;
+            if (snapToBounds)
+            {
+                if (control is Form)
+                    _formToManage = (Form)control;
+                control.MouseDown += MaouseDownHandler;
+                control.MouseMove += MouseMoveHandler;
+                control.MouseUp += MouseUpHndler;
+            }
+            else
+            {
+                control.MouseDown -= MaouseDownHandler;
+                control.MouseMove -= MouseMoveHandler;
+                control.MouseUp -= MouseUpHndler;
+            }
         }
 
         #endregion
