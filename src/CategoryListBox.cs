@@ -92,6 +92,7 @@ namespace Lorlatra.Windows.Forms
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
+            base.OnMouseClick(e);
             var index = IndexFromPoint(e.Location);
             if (index < 0)
                 return;

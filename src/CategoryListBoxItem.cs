@@ -106,7 +106,7 @@ namespace Lorlatra.Windows.Forms
                 fontStyle |= FontStyle.Underline;
 
             // The font is created and disposed on every paint of the row.
-            using (var font = new Font("Vardana", 9f, fontStyle))
+            using (var font = new Font("Verdana", 9f, fontStyle))
             {
                 TextRenderer.DrawText(ctx.Graphics, _label, font, 
                     new Point(ctx.Bounds.X + this.Height, ctx.Bounds.Y + 1), 

@@ -29,7 +29,7 @@ namespace Lorlatra.Windows.Forms
 
         private void DrawText(DrawItemEventArgs ctx)
         {
-            using (Font font = new Font("Vardana", 8f, FontStyle.Regular))
+            using (Font font = new Font("Verdana", 8f, FontStyle.Regular))
             {
                 TextRenderer.DrawText(ctx.Graphics, _label, font, ctx.Bounds.Location, Color.Black);
             }

@@ -93,11 +93,31 @@ namespace Lorlatra.Windows.Forms
             {
                 if (criteria.PropertyDescriptor != null
                     && Convert.ToString(criteria.PropertyDescriptor.GetValue(item)) == criteria.Criteria)
-                    this.Add(item);
+                    base.InsertItem(Count, item);
             }
         }
 
         #endregion
+
+        /// <summary>
+        /// While a filter is on, an item added to or removed from the view is added to or removed
+        /// from the full set too, so the next filter and RemoveFilter keep the change. UpdateFilter
+        /// calls base.InsertItem, as the rows it shows are in the full set already.
+        /// </summary>
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            if (_isFiltered)
+                _originalCollection.Add(item);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            if (_isFiltered)
+                _originalCollection.Remove(this[index]);
+            base.RemoveItem(index);
+        }
+
         private class FilterCriteria
         {
             PropertyDescriptor _propertyDescriptor;

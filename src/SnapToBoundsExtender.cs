@@ -197,6 +197,9 @@ namespace Lorlatra.Windows.Forms
                 int y = -Control.MousePosition.Y;
                 _mouseOffset = new Point(x, y);
                 _isMouseDown = true;
+                // Set by the designer on child controls alone, the extender moves their form.
+                if (_formToManage == null)
+                    _formToManage = ((Control)sender).FindForm();
                 // Window position is captured at press so the drag moves relative to it, not by
                 // accumulated deltas.
                 _windowPos = _formToManage.Location;

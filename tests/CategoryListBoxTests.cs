@@ -73,6 +73,8 @@ namespace Lorlatra.Windows.Forms.Tests
         [Test]
         public void ClickOnCategoryTogglesItsChildrenAndClickOnChildRebuildsNothing()
         {
+            var clicks = 0;
+            _listBox.MouseClick += (sender, e) => clicks++;
             _listBox.ClickRow(0);
             CollectionAssert.AreEqual(new[] { "Fruit", "Tools", "Hammer" }, Labels());
 
@@ -83,6 +85,7 @@ namespace Lorlatra.Windows.Forms.Tests
             _tools.Add(new ClickableItem("Saw"));
             _listBox.ClickRow(1);
             CollectionAssert.AreEqual(new[] { "Fruit", "Apple", "Pear", "Tools", "Hammer" }, Labels());
+            Assert.AreEqual(3, clicks);
         }
     }
 }

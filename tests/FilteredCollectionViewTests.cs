@@ -39,8 +39,11 @@ namespace Lorlatra.Windows.Forms.Tests
             source.Filter = "Name = 'Bob'";
             CollectionAssert.AreEqual(new[] { 30, 52 }, source.Cast<Person>().Select(p => p.Age).ToArray());
 
+            // Rows removed or added while filtered stay so once the filter is gone.
+            source.RemoveAt(0);
+            source.Add(new Person { Name = "Cid", Age = 63 });
             source.RemoveFilter();
-            CollectionAssert.AreEqual(new[] { 30, 41, 52 }, source.Cast<Person>().Select(p => p.Age).ToArray());
+            CollectionAssert.AreEqual(new[] { 41, 52, 63 }, source.Cast<Person>().Select(p => p.Age).ToArray());
         }
 
         [Test]

@@ -22,6 +22,17 @@ namespace Lorlatra.Windows.Forms.Tests
             }
         }
 
+        class TestPanel : Panel
+        {
+            public void Drag(Point from, Point to)
+            {
+                Cursor.Position = from;
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+                Cursor.Position = to;
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, 0, 0, 0));
+            }
+        }
+
         TestForm _form;
 
         [SetUp]
@@ -88,6 +99,13 @@ namespace Lorlatra.Windows.Forms.Tests
 
             extender.SetSnapToBounds(_form, false);
             Assert.AreEqual(new Point(80, 40), DragBy(30, -10));
+
+            // Set on a child control alone, it drags the form that the control is on.
+            var panel = new TestPanel();
+            _form.Controls.Add(panel);
+            new SnapToBoundsExtender().SetSnapToBounds(panel, true);
+            panel.Drag(new Point(100, 100), new Point(130, 90));
+            Assert.AreEqual(new Point(110, 30), _form.Location);
         }
     }
 }

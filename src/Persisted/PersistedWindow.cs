@@ -136,7 +136,9 @@ namespace Lorlatra.Windows.Forms.Persisted
 
         public static PersistanceInfo FromForm(Form form)
         {
-            return new PersistanceInfo(form.Location, form.Size, form.WindowState);
+            // A maximized form keeps its normal bounds in RestoreBounds.
+            var bounds = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
+            return new PersistanceInfo(bounds.Location, bounds.Size, form.WindowState);
         }
 
         /// <summary>
