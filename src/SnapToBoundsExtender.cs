@@ -51,9 +51,9 @@ namespace Lorlatra.Windows.Forms
             _formToManage = formToManage;
             // This constructor wires the form's mouse events; with the parameterless one,
             // SetSnapToBounds wires each control and a Form so set becomes _formToManage.
-            _formToManage.MouseDown += MaouseDownHandler;
+            _formToManage.MouseDown += MouseDownHandler;
             _formToManage.MouseMove += MouseMoveHandler;
-            _formToManage.MouseUp += MouseUpHndler;
+            _formToManage.MouseUp += MouseUpHandler;
         }
 
         public SnapToBoundsExtender(Form formToManage, UserControl controlToRegisterForMouseEvents)
@@ -61,16 +61,16 @@ namespace Lorlatra.Windows.Forms
         {
             // A child control covering the form also needs the handlers, since its clicks do not
             // reach the form.
-            controlToRegisterForMouseEvents.MouseDown += MaouseDownHandler;
+            controlToRegisterForMouseEvents.MouseDown += MouseDownHandler;
             controlToRegisterForMouseEvents.MouseMove += MouseMoveHandler;
-            controlToRegisterForMouseEvents.MouseUp += MouseUpHndler;
+            controlToRegisterForMouseEvents.MouseUp += MouseUpHandler;
         }
 
         #endregion
 
         #region Mouse Event Handlers
 
-        private void MouseUpHndler(object sender, MouseEventArgs e)
+        private void MouseUpHandler(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left && _isMouseDown)
             {
@@ -187,7 +187,7 @@ namespace Lorlatra.Windows.Forms
             return location;
         }
 
-        private void MaouseDownHandler(object sender, MouseEventArgs e)
+        private void MouseDownHandler(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
@@ -230,15 +230,15 @@ namespace Lorlatra.Windows.Forms
             {
                 if (control is Form)
                     _formToManage = (Form)control;
-                control.MouseDown += MaouseDownHandler;
+                control.MouseDown += MouseDownHandler;
                 control.MouseMove += MouseMoveHandler;
-                control.MouseUp += MouseUpHndler;
+                control.MouseUp += MouseUpHandler;
             }
             else
             {
-                control.MouseDown -= MaouseDownHandler;
+                control.MouseDown -= MouseDownHandler;
                 control.MouseMove -= MouseMoveHandler;
-                control.MouseUp -= MouseUpHndler;
+                control.MouseUp -= MouseUpHandler;
             }
         }
 
