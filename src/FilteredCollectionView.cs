@@ -138,12 +138,12 @@ namespace Lorlatra.Windows.Forms
             /// </summary>
             public FilterCriteria(string filterStatement)
             {
-                var arr = filterStatement.Split('=');
-                if (arr.Length == 2)
+                var parts = filterStatement.Split('=');
+                if (parts.Length == 2)
                 {
-                    this._criteria = arr[1].Trim(' ', '\'');
+                    this._criteria = parts[1].Trim(' ', '\'');
                     this._propertyDescriptor =
-                        TypeDescriptor.GetProperties(typeof(T))[arr[0].Trim()];
+                        TypeDescriptor.GetProperties(typeof(T))[parts[0].Trim()];
                 }
             }
         }

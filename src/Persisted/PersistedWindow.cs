@@ -59,8 +59,8 @@ namespace Lorlatra.Windows.Forms.Persisted
                 // FileMode.Create overwrites any earlier save.
                 using (var iStorageStream = new IsolatedStorageFileStream(fileName , FileMode.Create, iStorageFile))
                 {
-                    var deserializer = new XmlSerializer(typeof(PersistanceInfo));
-                    deserializer.Serialize(iStorageStream, PersistanceInfo.FromForm(form));
+                    var serializer = new XmlSerializer(typeof(PersistanceInfo));
+                    serializer.Serialize(iStorageStream, PersistanceInfo.FromForm(form));
                 }
             }
             catch (IOException)
