@@ -85,7 +85,7 @@ namespace Lorlatra.Windows.Forms
                 // New position = window position at press + (current mouse - mouse at press).
                 // Example: press at (100,100) with window at (50,50), mouse now at (130,90),
                 // giving (80,40).
-                Point newLocation = new Point(Control.MousePosition.X, Control.MousePosition.Y);
+                Point newLocation = Control.MousePosition;
                 newLocation.Offset(_mouseOffset.X, _mouseOffset.Y);
                 Point newFormLocation = new Point(_windowPos.X + newLocation.X,
                     _windowPos.Y + newLocation.Y);
@@ -193,9 +193,7 @@ namespace Lorlatra.Windows.Forms
             {
                 // The start mouse position is stored negated so MouseMoveHandler can add it as an
                 // offset.
-                int x = -Control.MousePosition.X;
-                int y = -Control.MousePosition.Y;
-                _mouseOffset = new Point(x, y);
+                _mouseOffset = new Point(-Control.MousePosition.X, -Control.MousePosition.Y);
                 _isMouseDown = true;
                 // Set by the designer on child controls alone, the extender moves their form.
                 if (_formToManage == null)
